@@ -86,6 +86,14 @@ namespace Jalnora.Security.API {
          dsDefault = context.GetDataStore("Default");
       }
 
+      public static int Main( string[] args )
+      {
+         GXReorganization.Args = args ;
+         reorg pgm = new reorg( ) ;
+         pgm.execute( ) ;
+         return pgm.ExitCode ;
+      }
+
       public void release( )
       {
       }
@@ -675,6 +683,22 @@ namespace Jalnora.Security.API {
                }
             }
          );
+      }
+
+   }
+
+   public class reorg__default : IDataStoreHelper
+   {
+      public string[] getCursors( )
+      {
+         return new string[] {
+            "SELECT COUNT(*) FROM gam.AppMenuOption",
+            "SELECT COUNT(*) FROM gam.UserAtt",
+            "SELECT COUNT(*) FROM gam.\"User\"",
+            "SELECT tablename, schemaname FROM pg_tables WHERE tablename = lower($1) AND schemaname = lower($2)",
+            "SELECT viewname, schemaname FROM pg_views WHERE viewname = lower($1) AND schemaname = lower($2)",
+            "SELECT T.tablename, T.schemaname, A.attname, A.attrelid, C.oid, C.relname FROM pg_tables T, pg_namespace N, pg_class C, pg_attribute A WHERE T.tablename = lower($1) AND T.schemaname = lower($2) AND A.attname = lower($3) AND N.nspname = T.schemaname AND C.relnamespace = N.oid AND C.relname = T.tablename AND A.attrelid = C.oid AND NOT A.attisdropped"
+         } ;
       }
 
    }
