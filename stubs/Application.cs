@@ -1,6 +1,5 @@
 // Stand-in for the runtime's GeneXus.Application: the context that holds the data stores that
 // DataStoreUtil.LoadDataStores loads.
-using System;
 using System.Collections.Generic;
 using GeneXus.Data;
 namespace GeneXus.Application {
