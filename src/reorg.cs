@@ -127,7 +127,6 @@ namespace Jalnora.Security.API {
       public void ReorganizeAppMenuOption( )
       {
          string cVar ;
-         cVar = "" ;
          cVar = " ALTER TABLE gam.AppMenuOption ADD AppMnuOptResource VARCHAR(2048)  " ;
          RGZ = new GxCommand(dsDefault.Db, cVar, dsDefault, 0, true, false, null) ;
          RGZ.ErrorMask = (GxErrorMask)33 ;
@@ -145,7 +144,6 @@ namespace Jalnora.Security.API {
       public void ReorganizeUserAtt( )
       {
          string cVar ;
-         cVar = "" ;
          cVar = " ALTER TABLE gam.UserAtt ADD UserAttToken CHAR(40)  " ;
          RGZ = new GxCommand(dsDefault.Db, cVar, dsDefault, 0, true, false, null) ;
          RGZ.ErrorMask = (GxErrorMask)33 ;
@@ -162,7 +160,6 @@ namespace Jalnora.Security.API {
       public void CreateUserRepositoryProp( )
       {
          string cVar ;
-         cVar = "" ;
          try
          {
             // A user can hold several values for one property under different tokens, because the
@@ -225,7 +222,6 @@ namespace Jalnora.Security.API {
       public void CreateSessionLog( )
       {
          string cVar ;
-         cVar = "" ;
          try
          {
             // Rows are unique per repository, session token and log GUID. Example: one session
@@ -285,7 +281,6 @@ namespace Jalnora.Security.API {
       public void CreateLoginTmp( )
       {
          string cVar ;
-         cVar = "" ;
          try
          {
             // The token state is the only key, so two logins with the same state value cannot be
@@ -346,7 +341,6 @@ namespace Jalnora.Security.API {
       public void ReorganizeUser( )
       {
          string cVar ;
-         cVar = "" ;
          try
          {
             // User is quoted because it is a reserved word in PostgreSQL.
