@@ -9,6 +9,8 @@ if ! ls /usr/lib/postgresql/*/bin/postgres > /dev/null 2>&1 ; then
    apt-get update
    DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql
 fi
+# A server that was killed leaves a socket lock behind that keeps the next one from starting.
+if pg_isready -q ; [ $? = 2 ] ; then rm -f /var/run/postgresql/.s.PGSQL.*.lock ; fi
 service postgresql start
 cd /
 runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 -v user="$user" -v pass="$pass" -v db="$db" <<'SQL'
